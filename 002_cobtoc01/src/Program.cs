@@ -1,8 +1,10 @@
 using System;
+using System.Text;
 
 namespace cobtoc01 {
     class Program {
         static void Main(string[] args) {
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);   // Shift_JIS
             Console.WriteLine("cobtocs (Ver 2.0)");
 
             // Exactly one argument, the COBOL source path, is accepted; anything else prints usage

@@ -445,6 +445,7 @@ Console.WriteLine("suji_chk 桁数が大きいのでdecimalからstringにしま
       suji_chk_arith( pic, type,ref normal );
       join= '('+normal+')';
     }
+    join= join.Replace(" ","");
  }//-substr Only  
 
  /// <summary>
@@ -514,8 +515,9 @@ Console.WriteLine("suji_chk 桁数が大きいのでdecimalからstringにしま
      sT[i]="";
      // Converts COBOL's one-based "from:len" into the arguments of Substring. A ':' followed by
      // "}" becomes "-1" (only the start, to the end of the string); otherwise it becomes "-1:".
-     // For example, "{ 3 : 2 }" gives "(3-1:2)" before substr_cast.
-     for(int j=i+1; j<array_end; j++){ if(sT[j]==":" ) { if (j+1<array_end && sT[j+1]=="}") { sT[j]="-1"; } else { sT[j]="-1:";} }if(sT[j]=="}" ) {sT[j]=")"; fix=j; } head+=sT[j]; sT[j]="";
+     // For example, "{ 3 : 2 }" gives "( 3 -1: 2 )" before substr_cast: its tokens stay
+     // space-separated for suji_chk_arith.
+     for(int j=i+1; j<array_end; j++){ if(sT[j]==":" ) { if (j+1<array_end && sT[j+1]=="}") { sT[j]="-1"; } else { sT[j]="-1:";} }if(sT[j]=="}" ) {sT[j]=")"; fix=j; } head+=" "+sT[j]; sT[j]="";
       if (fix>0) break; 
      }
      substr_cast( ref head );
@@ -863,6 +865,7 @@ static public void Ftext_h(string file, string kbn) {
     string txt="";
     txt ="using System;";       writer2.WriteLine(txt);
     txt ="using System.Linq;";  writer2.WriteLine(txt);
+    txt ="using System.Numerics;";  writer2.WriteLine(txt);
     txt ="using System.Text;";  writer2.WriteLine(txt);
     txt =" ";                   writer2.WriteLine(txt);
     txt ="namespace cobto001 {"; writer2.WriteLine(txt);

@@ -42,7 +42,7 @@ public class RuntimeTests {
     [Fact]
     public void Set_bigdec_rounds_half_up_and_carries_past_decimal_range() {
         Define("b1 77|9(3)v99|0|0|*|0|0|6|2|50", "b2 77|s9(30)v99|0|0|*|0|0|34|2|51");
-        Bdec b = (Bdec)"1.996";
+        Bdec b = (Bdec)"1.995";
         DataItems.RoundingFlag = 1;
         DataItems.set_bigdec("b1", ref b, "");
         Assert.Equal("002.00", DataItems.Hval["b1"]);

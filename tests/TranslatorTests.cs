@@ -5,8 +5,11 @@ using Xunit;
 
 // The translator as its user runs it: the built cobtocs on an input file, in a folder of its own,
 // since its state is static and its errors end the process.
-public class TranslatorTests {
+public class TranslatorTests : IDisposable {
     static readonly string Root = FindRoot();
+    string made;
+
+    public void Dispose() { if (made != null) Directory.Delete(made, true); }
 
     static string FindRoot() {
         string d = AppContext.BaseDirectory;
@@ -25,8 +28,8 @@ public class TranslatorTests {
     }
 
     // Runs cobtocs on the input in a new folder; gives what it printed, and the folder.
-    static string Translate(string input, out string dir) {
-        dir = Directory.CreateTempSubdirectory("cobtocs").FullName;
+    string Translate(string input, out string dir) {
+        made = dir = Directory.CreateTempSubdirectory("cobtocs").FullName;
         File.WriteAllText(Path.Combine(dir, "in.pre"), input);
         return Run(dir, "dotnet", Path.Combine(AppContext.BaseDirectory, "cobtocs.dll"), "in.pre");
     }

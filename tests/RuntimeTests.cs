@@ -86,4 +86,15 @@ public class RuntimeTests {
         Assert.Equal("fa|fb=0|fb=1", DataItems.Hoff["f1"]);
         Assert.Equal("2|3|3", DataItems.Hoff["f1*"]);
     }
+
+    [Fact]
+    public void Symbolic_var_set_fills_only_the_typed_store_and_zeros_what_is_not_a_number() {
+        Define("ty 01|S|0|0|*|0|0|6|0|10", "ye 05|9(2)|0|3|ty|3|0|2|0|20");
+        string group = (string)DataItems.Hval["ty"];
+        DataItems.symbolic_var_set("ye", "42", "2");
+        Assert.Equal("42", DataItems.Hvar_sn["2^ye=2"]);
+        DataItems.symbolic_var_set("ye", "4x", "2");
+        Assert.Equal("00", DataItems.Hvar_sn["2^ye=2"]);
+        Assert.Equal(group, DataItems.Hval["ty"]);
+    }
 }

@@ -27,9 +27,9 @@ public class TranslatorTests : IDisposable {
         return output;
     }
 
-    // Runs cobtocs on the input in a new folder; gives what it printed, and the folder.
+    // Runs cobtocs on the input in the test's own folder; gives what it printed, and the folder.
     string Translate(string input, out string dir) {
-        made = dir = Directory.CreateTempSubdirectory("cobtocs").FullName;
+        dir = made ??= Directory.CreateTempSubdirectory("cobtocs").FullName;
         File.WriteAllText(Path.Combine(dir, "in.pre"), input);
         return Run(dir, "dotnet", Path.Combine(AppContext.BaseDirectory, "cobtocs.dll"), "in.pre");
     }
@@ -87,9 +87,21 @@ public class TranslatorTests : IDisposable {
     }
 
     [Fact]
-    public void A_paragraph_named_twice_ends_the_run_without_output() {
+    public void Without_exactly_one_input_file_it_prints_usage_and_writes_nothing() {
+        string dir = made = Directory.CreateTempSubdirectory("cobtocs").FullName;
+        string cobtocs = Path.Combine(AppContext.BaseDirectory, "cobtocs.dll");
+        File.WriteAllText(Path.Combine(dir, "in.pre"), Sample);
+        Assert.Contains("cobtocs USAGE: input file", Run(dir, "dotnet", cobtocs));
+        Assert.Contains("cobtocs USAGE: input file", Run(dir, "dotnet", cobtocs, "in.pre", "in.pre"));
+        Assert.Empty(Directory.GetFiles(dir, "*_pg.txt"));
+    }
+
+    [Fact]
+    public void A_paragraph_or_an_item_named_twice_ends_the_run_without_output() {
         string printed = Translate("^+TWICE\nprocedure division.\n_p\nstop run\n_p\nstop run\n", out string dir);
         Assert.Contains("open_read_parse 節、段落名すでにあります？ _p", printed);
+        printed = Translate("^+TWICE\n^_a 77|9(2)|0|0|*|0|0|2|0|20\n^_a 77|x(2)|0|0|*|0|0|2|0|10\nprocedure division.\n_p\nstop run\n", out dir);
+        Assert.Contains("perl_var_val Hvar ＶＡＲすでにあります。？ a", printed);
         Assert.False(File.Exists(Path.Combine(dir, "TWICE_pg.txt")));
     }
 }

@@ -51,6 +51,11 @@ public class RuntimeTests {
         DataItems.RoundingFlag = 1;
         DataItems.set_bigdec("b2", ref b, "");
         Assert.Equal("-123456789012345678901234567891.00", b.ToString());
+        // A table element with scale 0 has no point, and its value still reaches the typed store.
+        Define("bt 01|S|0|0|*|0|0|12|0|10", "be 05|s9(5)|0|2|bt|2|0|6|0|51");
+        b = (Bdec)"-12345";
+        DataItems.set_bigdec("be", ref b, "1");
+        Assert.Equal("-12345", DataItems.Hvar_sn["5^be=1"]);
     }
 
     [Fact]

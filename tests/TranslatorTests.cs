@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 // The translator as its user runs it: the built cobtocs on an input file, in a folder of its own,
@@ -59,6 +60,10 @@ public class TranslatorTests : IDisposable {
         Assert.True(end < cs.IndexOf("static void _fill()") && end < cs.IndexOf("static void _count()"));
         Assert.Contains("goto _fill_exit;", cs.Substring(cs.IndexOf("static void _fill()")));
         Assert.Contains("while (!((string.CompareOrdinal(flag.ToString().PadRight(1), \"y\") == 0))) _count();", cs);
+        // A blank line among the items, more than 1000 items and more than 3000 statements.
+        string items = string.Concat(Enumerable.Range(0, 1000).Select(i => "^_v" + i + " 77|9(2)|0|0|*|0|0|2|0|20\n"));
+        Translate(Sample.Replace("^/ix tbl\n", "^/ix tbl\n\n" + items) + string.Concat(Enumerable.Repeat("add 1 to cnt\n", 3000)), out dir);
+        Assert.Equal(3002, File.ReadAllText(Path.Combine(dir, "SAMPLE_pg.txt")).Split("cnt = cnt + 1").Length);
     }
 
     [Fact]

@@ -228,15 +228,15 @@ namespace cobto001 {
             int ketacalc2 = 0;
             _SZ_ERR       = 0;
 
-            // The digit count uses the absolute value; Log10 of zero would be undefined, so zero
-            // counts as one digit.
+            // The digit count is the length of the absolute value's digits, so zero counts as one
+            // digit.
             if (wk < 0) { wk = wk * -1; }
 
             if (wk == 0) {
                 ketacalc = 1;//ゼロは1桁
             }
             else {
-                ketacalc = (int)(Math.Log10(wk) + 1);//値の桁数
+                ketacalc = wk.ToString().Length;//値の桁数
             }
 
             int kes = _Keta;//桁数
@@ -777,14 +777,15 @@ namespace cobto001 {
         /// <summary>
         /// Stores val in Hvar_sn under "&lt;digit&gt;^name", where the digit is taken from the tens
         /// digit of type. Names starting "filler_" are never stored. Type 10 is text and is stored
-        /// as is. Numeric types must match the pattern after an optional trim. Otherwise keta zeros
-        /// are stored, with a message only when the text is not blank. Unknown types are stored
-        /// under the bare name, because wkkei stays empty.
+        /// as is. Numeric types must match the pattern after an optional trim; a decimal type with
+        /// scale 0 (Scale of the item last loaded) has no point. Otherwise keta zeros are stored,
+        /// with a message only when the text is not blank. Unknown types are stored under the bare
+        /// name, because wkkei starts as the name.
         /// </summary>
         public static void data_type_set(string inp, int type, string val, int keta) {
             if (inp.IndexOf("filler_") == 0) { return; }
 
-            string wkkei = "";
+            string wkkei = inp;
 
             if (type == 10) {
                 wkkei = "1^" + inp;
@@ -805,7 +806,7 @@ namespace cobto001 {
             }
 
             int ttt = 0;
-            if (type == 30 || type == 31 || type == 50 || type == 51) {
+            if ((type == 30 || type == 31 || type == 50 || type == 51) && Scale != 0) {
                 ttt = 1;//小数点ありの場合
             }
             else {
@@ -833,7 +834,7 @@ namespace cobto001 {
 
         /// <summary>
         /// kb 0 accepts optional sign and digits. kb 1 requires a point with digits on both sides,
-        /// so "12" and "12." fail for decimal types.
+        /// so "12" and "12." fail for decimal types with a scale.
         /// </summary>
         public static bool isNumber(int kb, string val) {
             bool num = false;

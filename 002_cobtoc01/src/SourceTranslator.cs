@@ -56,11 +56,13 @@ static public class SourceTranslator {
    {
     // Reads the preprocessed definition lines. Each "^x" prefix selects a table: "^_" for
     // variables, "^*" and "^?" for file selections, "^/" for index variables, "^!" for sort order,
-    // "^:" for children, and "^+" for the program name. A one-character line throws at x[1].
+    // "^:" for children, and "^+" for the program name. Empty lines are skipped; a line of "^"
+    // alone throws at x[1].
     string x;
     StreamReader fl=new StreamReader(file,Encoding.GetEncoding("Shift_JIS"));
      while(true) { x=fl.ReadLine();
       if (x==null) break;
+      if (x=="") continue;
       if (x.IndexOf("procedure ") >=0 && x.IndexOf(" division") >=0) break;                    //------ perl前処理トラップ
       if (x[0]=='^' && x[1]=='_') { perl_var_val( x ); continue;}
       if (x[0]=='^' && x[1]=='*') { perl_select_file( x ); continue;}
@@ -92,6 +94,7 @@ static public class SourceTranslator {
       // ">~" are appended to the start line with single spaces and then blanked. If no ">~"
       // follows, the rest of the file is absorbed.
       if (x[0]=='~' && x[1]=='<') Cr_rn=1;               //------- 行結合の開始行 "~<"
+      if (Apro_ix==Apro.Length) Array.Resize(ref Apro, Apro_ix*2);
       Apro[Apro_ix++]=x;
     }
     fl.Close();
@@ -168,8 +171,9 @@ static public void open_read_parse() {
       proc_para( w );
 
       // Subscript and substring rewriting must not touch quoted text. If any literal holds "( ) ,
-      // + -", the line is split on '"', and only the even pieces (outside quotes) are rewritten. A
-      // trailing '"' is restored because Split drops the empty last piece.
+      // + -", the line is split on '"', and only the even pieces (outside quotes) are rewritten.
+      // Empty pieces are kept, so an empty literal or a doubled quote keeps the parity, and are
+      // left unpadded, so the quotes around them stay as they were.
       if (w.IndexOf("\"")>=0 ) {
         int dq=0;
         int dq_err=0;
@@ -182,18 +186,16 @@ static public void open_read_parse() {
         }
         if (dq_err==0) {array_chk2(ref w); }
         else {
-           int dq_end = 0;
-           if( w[w.Length-1]=='"' ) { dq_end=1;}
            // multi-block
-           string[] dq_T = w.Split(new Char[] { '\"' }, StringSplitOptions.RemoveEmptyEntries);
+           string[] dq_T = w.Split(new Char[] { '\"' }, StringSplitOptions.None);
            int dq_split_count = dq_T.Length;
            for (int k=0; k<dq_split_count; k+=2 ) { 
+              if (dq_T[k]=="") continue;
               array_chk2(ref dq_T[k]);
               dq_T[k]= '\x020'+dq_T[k]+'\x020';
            }
            //-Collect the words back into a string, separated by dq;
            string htmlString = string.Join( "\"", dq_T );
-           if( dq_end==1 ) htmlString += '"';
            w = htmlString;
         }
        }else { array_chk2(ref w); }
@@ -766,8 +768,8 @@ static public void perl_select_file(string sx) {
 static public void perl_var_val(string sx) {
          sx = sx.Remove(0,2);
          // The value's fields are '|'-separated and read by Hvarsh. Anything after "_^" in the
-         // value is dropped. A duplicate name exits the run. Avar keeps definition order, up to
-         // 1000 entries.
+         // value is dropped. A duplicate name exits the run. Avar keeps definition order and grows
+         // as needed.
          string[] pTT=sx.Split(' ');                   //^_10|9(2)|1|10|+|+|0|2|0|1f[10]
   string pnm = pTT[0];
   string[] qT;
@@ -784,6 +786,7 @@ static public void perl_var_val(string sx) {
              Environment.Exit(0);
             }
    Hvar[pnm]=q5;                      //-q5 
+   if (Avar_ix==Avar.Length) Array.Resize(ref Avar, Avar_ix*2);
    Avar[Avar_ix++]=pnm;
 }//--
 static public void perl_index_var(string sx) {  //^/index_file_nm セットする_lvl/pic/red/ ocurs arrynm arryoffs arrmax selectkes,typecd]
@@ -798,6 +801,7 @@ static public void perl_index_var(string sx) {  //^/index_file_nm セットす�
    // long.
    Hvar[pnm]="79|9(9)|0|0|+|0|0|9|0|20";     //-typecd 20,long
    Hindex[pnm]=pTT[1];
+   if (Avar_ix==Avar.Length) Array.Resize(ref Avar, Avar_ix*2);
    Avar[Avar_ix++]=pnm;
  }//--
 

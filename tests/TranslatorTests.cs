@@ -14,7 +14,7 @@ public class TranslatorTests : IDisposable {
 
     static string FindRoot() {
         string d = AppContext.BaseDirectory;
-        while (!Directory.Exists(Path.Combine(d, "001_cobto001"))) d = Path.GetDirectoryName(d);
+        while (!Directory.Exists(Path.Combine(d, "cobto001"))) d = Path.GetDirectoryName(d);
         return d;
     }
 
@@ -35,7 +35,7 @@ public class TranslatorTests : IDisposable {
         return Run(dir, "dotnet", Path.Combine(AppContext.BaseDirectory, "cobtocs.dll"), "in.pre");
     }
 
-    static string Sample => File.ReadAllText(Path.Combine(Root, "002_cobtoc01", "sample", "sample.pre"));
+    static string Sample => File.ReadAllText(Path.Combine(Root, "cobtoc01", "sample", "sample.pre"));
 
     // Compiles the translated program beside the runtime's sources and its dd part, and runs it.
     static string CompileAndRun(string dir, string program, string ddPart) {
@@ -43,7 +43,7 @@ public class TranslatorTests : IDisposable {
             "<Project Sdk=\"Microsoft.NET.Sdk\"><PropertyGroup><OutputType>Exe</OutputType>" +
             "<TargetFramework>net10.0</TargetFramework><EnableDefaultCompileItems>false</EnableDefaultCompileItems>" +
             "<NoWarn>CS0164;CS0168;CS0414;CS0660;CS0661;CS8981</NoWarn></PropertyGroup><ItemGroup>" +
-            "<Compile Include=\"" + Path.Combine(Root, "001_cobto001", "src") + "/*.cs\" />" +
+            "<Compile Include=\"" + Path.Combine(Root, "cobto001") + "/*.cs\" />" +
             "<Compile Include=\"" + Path.Combine(AppContext.BaseDirectory, "data", ddPart) + "\" />" +
             "<Compile Include=\"" + program + "\" /></ItemGroup></Project>");
         return Run(dir, "dotnet", "run");

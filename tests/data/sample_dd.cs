@@ -1,5 +1,5 @@
 // The dd part that the preprocessing step writes beside a translated program, here by hand for
-// 002_cobtoc01/sample/sample.pre: its items as static fields of dd, and DataItems' tables filled
+// cobtoc01/sample/sample.pre: its items as static fields of dd, and DataItems' tables filled
 // from the same definitions before Main runs.
 using System;
 

@@ -327,8 +327,7 @@ namespace cobto001 {
                 string rx = "F" + den.ToString();
                 b = aval.ToString(rx);
                 if (b.IndexOf("-") >= 0) {
-                    string wk = b.Replace("-", "");
-                    b = wk;
+                    b = b.Replace("-", "");
                     if (b.Length == (kes - 1)) {
                         b = "-" + b;
                     }
@@ -671,8 +670,7 @@ namespace cobto001 {
                 ovflow = endz - stz + 1;
                 // Replacing bytes stz..endz leaves the group length unchanged. For example, stz 3
                 // and endz 5 replace three characters.
-                var work = oyav.Remove(stz, ovflow);
-                oyav = work.Insert(stz, wk);
+                oyav = oyav.Remove(stz, ovflow).Insert(stz, wk);
 
                 Hval[oyax] = oyav;
                 data_type_set(oyax, _Type, oyav, _Keta);
@@ -753,10 +751,9 @@ namespace cobto001 {
         /// long: callers pass seven elements.
         /// </summary>
         public static int ary_index(string occ, ref int[] oci) {
-            string wk=occ;
             string[] iw;
             int num,idx;
-            iw=wk.Split(':');
+            iw=occ.Split(':');
             num = iw.Length;
             for (idx = 0; idx < num; idx++) {
                 oci[idx]=int.Parse(iw[idx]);
@@ -764,10 +761,9 @@ namespace cobto001 {
             return num;
         }//ary_index
         public static int ary_index(string occ, ref long[] oci) {
-            string wk=occ;
             string[] iw;
             int num,idx;
-            iw=wk.Split(':');
+            iw=occ.Split(':');
             num = iw.Length;
             for (idx = 0; idx < num; idx++) {
                 oci[idx]=long.Parse(iw[idx]);
@@ -989,7 +985,7 @@ namespace cobto001 {
                     // A zero quotient leaves saiai at its default of 0, so skipping the division
                     // here has the same effect.
                     if (offsn >= kano) {
-                        int si = (int)offsn / kano;
+                        int si = offsn / kano;
                         saiai[ni] = si;
                         offsn = offsn - (si * kano);
                     }

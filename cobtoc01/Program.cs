@@ -25,7 +25,7 @@ namespace cobtoc01 {
             // Runs after parsing, since it works from the parsed procedure data.
             ProcedureData.perform_func_set();
 
-            string pg_file_name=SourceTranslator.Pg_name+"_pg.txt";			// output filename = SourceTranslator.Pg_name+"_pg.txt"
+            string pg_file_name=SourceTranslator.Pg_name+"_pg.txt";			// output filename
             SourceTranslator.Ftext(pg_file_name,"w01");						// processed Cobol data save
         }
     }

@@ -192,11 +192,10 @@ static public void open_read_parse() {
            for (int k=0; k<dq_split_count; k+=2 ) { 
               if (dq_T[k]=="") continue;
               array_chk2(ref dq_T[k]);
-              dq_T[k]= '\x020'+dq_T[k]+'\x020';
+              dq_T[k]= ' '+dq_T[k]+' ';
            }
            //-Collect the words back into a string, separated by dq;
-           string htmlString = string.Join( "\"", dq_T );
-           w = htmlString;
+           w = string.Join( "\"", dq_T );
         }
        }else { array_chk2(ref w); }
        ProcedureData.proc_codegen(mcin,w);

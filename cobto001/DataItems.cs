@@ -448,8 +448,8 @@ namespace cobto001 {
                 }
             }
 
-            BigInteger nene=BigInteger.Parse(s2);
-            if (aval!=nene) { aval = nene; }
+            BigInteger bval=BigInteger.Parse(s2);
+            if (aval!=bval) { aval = bval; }
 
             set_val(inp, sp, s2, occs);
             Set_oya(inp, s2, occs);
@@ -801,19 +801,19 @@ namespace cobto001 {
                 wkkei = "5^" + inp;
             }
 
-            int ttt = 0;
+            int kb = 0;
             if ((type == 30 || type == 31 || type == 50 || type == 51) && Scale != 0) {
-                ttt = 1;//小数点ありの場合
+                kb = 1;//小数点ありの場合
             }
             else {
-                ttt = 0;
+                kb = 0;
             }
-            if (isNumber(ttt, val)) {
+            if (isNumber(kb, val)) {
                 Hvar_sn[wkkei] = val;
             }
             else {
                 string wk = val.Trim();
-                if (isNumber(ttt, wk)) {
+                if (isNumber(kb, wk)) {
                     Hvar_sn[wkkei] = wk;
                 }
                 else {
